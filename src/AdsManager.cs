@@ -188,6 +188,7 @@ internal class AdsManager : MonoBehaviour
 
 	public static void Log(string msg)
 	{
+		if (debugMode) Debug.Log(msg);
 	}
 
 	void Initialize()

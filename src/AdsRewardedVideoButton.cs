@@ -333,10 +333,10 @@ public class AdsRewardedVideoButton : MonoBehaviour
         var renderer = t.GetComponent<Renderer>();
         if (renderer != null) renderer.enabled = enable;
 
-        var boxCollider = GetComponents<BoxCollider>();
+        var boxCollider = t.GetComponents<BoxCollider>();
         foreach (BoxCollider col in boxCollider) col.enabled = enable;
 
-        var meshCollider = GetComponents<MeshCollider>();
+        var meshCollider = t.GetComponents<MeshCollider>();
         foreach (MeshCollider col in meshCollider) col.enabled = enable;
 
         foreach (Transform child in t)

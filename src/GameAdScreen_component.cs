@@ -98,7 +98,8 @@ public class GameAdScreen : MonoBehaviour
         // instead.
         string prefix = "GameAd_";
         
-        prefix += "Android_";
+        if (Platform.google || Platform.amazonAppstore || Platform.amazonUnderground)
+            prefix += "Android_";
 
         if (!GameConfig.HaveConfigValue(prefix + "Logo"))
         {

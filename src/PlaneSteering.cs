@@ -533,6 +533,8 @@ public class PlaneSteering : MonoBehaviour
 
     public void ClearAimTarget()
     {
+        aimTarget = null;
+        aimPos.y = -100;
     }
 
     float lastAccTime = 0;

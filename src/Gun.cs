@@ -1,0 +1,26 @@
+using UnityEngine;
+
+//пулемет самолета: нагревается от стрельбы и не стреляет перегретым
+public class Gun : MonoBehaviour {
+	public float fireInterval = 0.1f;
+	public float heatPerShot = 0.05f;
+	public float coolPerSecond = 0.3f;
+
+	float temperature = 0;
+	float lastShotTime = -1f;
+
+	public float GetTemperature() {
+		return temperature;
+	}
+
+	public bool Shoot(Vector3 aimPos) {
+		if (temperature >= 1f || (lastShotTime >= 0 && Time.time - lastShotTime < fireInterval)) return false;
+		lastShotTime = Time.time;
+		temperature = Mathf.Min(1f, temperature + heatPerShot);
+		return true;
+	}
+
+	public void Update() {
+		temperature = Mathf.Max(0, temperature - coolPerSecond * Time.deltaTime);
+	}
+}

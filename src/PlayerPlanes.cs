@@ -1,0 +1,6 @@
+using UnityEngine;
+
+//самолет, выбранный в ангаре
+public static class PlayerPlanes {
+	public static GameObject currentPlane = null;
+}

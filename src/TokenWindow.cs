@@ -1,0 +1,15 @@
+using UnityEngine;
+
+//окно описания жетона
+public class TokenWindow : MonoBehaviour {
+	public static bool videoRewardInfo = false;
+	public TextMesh text;
+
+	public void OnEnable() {
+		text.text = Premium.GetTokenName((int)Tokens.token, false);
+		// Opened from a video reward, the window also says how the token is won.
+		if (videoRewardInfo) text.text += "\n" + Trl.Get("tTokenVideoRewardInfo");
+		videoRewardInfo = false;
+		text.gameObject.SendMessage("TextChanged", SendMessageOptions.DontRequireReceiver);
+	}
+}

@@ -1,0 +1,8 @@
+//флажки настроек игрока
+public enum eCheck {
+	lowRes,
+	flyJoystick,
+	flyNoAimHelp,
+	flyAutoFire,
+	flyInvertControls
+}

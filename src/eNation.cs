@@ -1,0 +1,6 @@
+public enum eNation {
+	usa,
+	uk,
+	germany,
+	japan
+}

@@ -1,0 +1,5 @@
+public enum ePilotState {
+	inBase,
+	inPlane,
+	wounded
+}

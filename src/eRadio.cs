@@ -1,0 +1,5 @@
+public enum eRadio {
+	enemyPlaneAcquired,
+	targetAcquired,
+	missionFailedDestroyed
+}

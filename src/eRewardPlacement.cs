@@ -1,0 +1,8 @@
+//типы наград за просмотр рекламы
+public enum eRewardPlacement {
+	selectDefault,
+	randomBooster,
+	randomToken,
+	randomGold,
+	randomMixed
+}

@@ -1,0 +1,4 @@
+//ползунки настроек игрока
+public enum eSlider {
+	tilt
+}

@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Reflection;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A new start of the game for each test: no objects, a fresh save, the player's state cleared.</summary>
+public static class Game
+{
+    public static void New(eTutorial tutorial = eTutorial.Finished, int finishedMissions = 0)
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "flight-tests", Guid.NewGuid().ToString("N"));
+        Restart();
+        ObscuredPrefs.SetInt("TutorialStep", (int)tutorial);
+        UnityEngine.Random.InitState(1);
+        Player.finishedMissions = finishedMissions;
+        Player.planes.Clear();
+        Player.pilots.Clear();
+        Player.gold = Player.fuel = Player.exp = Player.nation = 0;
+        Player.inAppPurchases.Clear();
+        Player.usedFreeBonusItems.Clear();
+        PlayerPlanes.currentPlane = null;
+        Premium.boosterEnd = new DateTime[(int)eBooster.N];
+        Premium.tokens = new int[(int)eToken.N];
+        CloudSave_UserSession.add_sku_items = string.Empty;
+        Advertisement.notReady.Clear();
+        Advertisement.result = ShowResult.Finished;
+        Platform.google = Platform.steam = Platform.paidGame = false;
+        Platform.useIAP = true;
+        Radio.Stop();
+        Message.Hide();
+        Static(typeof(Mechanic), "missionFinished", false);
+        ((System.Collections.IList)typeof(GameAdScreen).GetField("textureCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+    }
+
+    /// <summary>As a new start of the program: what was not saved is gone.</summary>
+    public static void Restart()
+    {
+        ObscuredPrefs.Restart();
+    }
+
+    public static void Static(Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).SetValue(null, value);
+    }
+
+    /// <summary>The text as written, before it was wrapped to its width.</summary>
+    public static string Unwrapped(TextMesh tm)
+    {
+        return tm.text.Replace("\n", " ").Trim();
+    }
+}
