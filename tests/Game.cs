@@ -29,6 +29,7 @@ public static class Game
         Premium.tokens = new int[(int)eToken.N];
         CloudSave_UserSession.add_sku_items = string.Empty;
         Advertisement.notReady.Clear();
+        Advertisement.shown.Clear();
         Advertisement.result = ShowResult.Finished;
         Platform.google = Platform.steam = Platform.paidGame = false;
         Platform.useIAP = true;
@@ -47,6 +48,16 @@ public static class Game
     public static void Static(Type type, string field, object value)
     {
         type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).SetValue(null, value);
+    }
+
+    /// <summary>A server folder of the test's own: the example's images and this config.</summary>
+    public static string Server(string config)
+    {
+        string folder = Path.Combine(Application.persistentDataPath, "server");
+        Directory.CreateDirectory(folder);
+        foreach (string file in Directory.GetFiles(Scenes.ServerFolder, "*.png")) File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+        File.WriteAllText(Path.Combine(folder, "config.txt"), config);
+        return "file://" + folder;
     }
 
     /// <summary>The text as written, before it was wrapped to its width.</summary>
