@@ -28,6 +28,7 @@ public static class Game
         Premium.boosterEnd = new DateTime[(int)eBooster.N];
         Premium.tokens = new int[(int)eToken.N];
         CloudSave_UserSession.add_sku_items = string.Empty;
+        Billing.AppStore.Reset();
         Advertisement.notReady.Clear();
         Advertisement.shown.Clear();
         Advertisement.result = ShowResult.Finished;
