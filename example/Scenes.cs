@@ -30,7 +30,7 @@ public class BaseScene
 
 public class FlightScene
 {
-    public GameObject root, hud, world, bombModeButton, gunButton, missileViewButton, forest;
+    public GameObject root, hud, world, bombModeButton, gunButton, missileViewButton, forest, haze;
     public TextMesh cannon20mmText, rocketText, bombText, torpedoText, planesText, messageText;
     public Renderer gunTemp, accTemp;
     public PlaneSteering steering;
@@ -282,7 +282,7 @@ public static class Scenes
         GraphicQuality.cirrus = Obj("Cirrus", f.world);
         f.world.AddComponent<GraphicQuality>();
         f.world.AddComponent<InitiateLayerMasks>();
-        f.world.AddComponent<Weather>().highQualityOnly = new GameObject[0];
+        f.world.AddComponent<Weather>().highQualityOnly = new GameObject[] { f.haze = Obj("Haze", f.world) };
 
         GameObject steeringObject = Obj("PlaneSteering", f.root);
         PlaneSteering ps = f.steering = steeringObject.AddComponent<PlaneSteering>();

@@ -98,8 +98,7 @@ public class GameAdScreen : MonoBehaviour
         // instead.
         string prefix = "GameAd_";
         
-        if (Platform.google || Platform.amazonAppstore || Platform.amazonUnderground)
-            prefix += "Android_";
+        prefix += "Android_";
 
         if (!GameConfig.HaveConfigValue(prefix + "Logo"))
         {

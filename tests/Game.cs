@@ -37,13 +37,19 @@ public static class Game
         Radio.Stop();
         Message.Hide();
         Static(typeof(Mechanic), "missionFinished", false);
-        ((System.Collections.IList)typeof(GameAdScreen).GetField("textureCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        Clear(typeof(GameAdScreen), "textureCache");
+        Clear(typeof(GameConfig), "values");
     }
 
     /// <summary>As a new start of the program: what was not saved is gone.</summary>
     public static void Restart()
     {
         ObscuredPrefs.Restart();
+    }
+
+    static void Clear(Type type, string field)
+    {
+        ((System.Collections.IList)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
 
     public static void Static(Type type, string field, object value)
@@ -56,7 +62,7 @@ public static class Game
     {
         string folder = Path.Combine(Application.persistentDataPath, "server");
         Directory.CreateDirectory(folder);
-        foreach (string file in Directory.GetFiles(Scenes.ServerFolder, "*.png")) File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+        foreach (string file in Directory.GetFiles(Scenes.ServerFolder, "*.png")) File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
         File.WriteAllText(Path.Combine(folder, "config.txt"), config);
         return "file://" + folder;
     }
