@@ -41,14 +41,12 @@ public class PlaneBody : MonoBehaviour {
 	}
 
 	public void Start() {
-		if (playerPlane != null) PlaneSteering.AddPlane(this);
+		if (playerPlane == null) return;
+		PlaneSteering.AddPlane(this);
+		if (PlaneSteering.instance != null && PlaneSteering.GetPlane() == null) PlaneSteering.instance.NextPlane(false);
 	}
 
 	public void Update() {
-		// The first plane of the squadron is taken once all of them have joined.
-		if (playerPlane != null && PlaneSteering.instance != null && PlaneSteering.GetPlane() == null) {
-			PlaneSteering.instance.NextPlane(false);
-		}
 		if (!IsAlive()) return;
 
 		float turn = turnSpeed * turnMul * Time.deltaTime;

@@ -32,7 +32,7 @@ public static class Game
         Advertisement.notReady.Clear();
         Advertisement.shown.Clear();
         Advertisement.result = ShowResult.Finished;
-        Platform.google = Platform.steam = Platform.paidGame = false;
+        Platform.google = Platform.steam = Platform.paidGame = Platform.mobile = false;
         Platform.useIAP = true;
         Radio.Stop();
         Message.Hide();
