@@ -192,8 +192,6 @@ namespace UnityEngine
             if (Engine.Step(co)) coroutines.Add(co);
             return co;
         }
-
-        public void StopAllCoroutines() { coroutines.Clear(); }
     }
 
     public class Transform : Component, IEnumerable
@@ -237,8 +235,6 @@ namespace UnityEngine
         public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
 
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
@@ -260,7 +256,6 @@ namespace UnityEngine
         public static void Frame(float deltaTime = 1f / 60f)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.unscaledTime += deltaTime;
@@ -294,7 +289,6 @@ namespace UnityEngine
         public static void Focus(bool hasFocus)
         {
             foreach (MonoBehaviour mb in behaviours.ToList()) if (mb.live) Call(mb, "OnApplicationFocus", new object[] { hasFocus }, false);
-            foreach (MonoBehaviour mb in behaviours.ToList()) if (mb.live) Call(mb, "OnApplicationPause", new object[] { !hasFocus }, false);
         }
 
         /// <summary>Destroys every object (their OnDisable and OnDestroy run) and restarts the clock.</summary>

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float time, deltaTime, unscaledTime, unscaledDeltaTime;
+        public static float time, deltaTime, unscaledTime;
         public static float timeScale = 1;
         public static int frameCount;
     }
@@ -18,7 +18,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message)
         {
             Engine.errors.Add("" + message);
