@@ -19,7 +19,7 @@ public static class Program
             Engine.Frame(1f / 30f);
             foreach (TextMesh tm in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh)))
             {
-                string text = tm.text.Trim().Replace("\n", " / ");
+                string text = tm.GetComponent<Renderer>().enabled ? tm.text.Trim().Replace("\n", " / ") : "";
                 if (text.Length > 0 && (!shown.TryGetValue(tm, out string old) || old != text))
                     Console.WriteLine("  [" + tm.name + "] " + text);
                 shown[tm] = text;
