@@ -73,7 +73,11 @@ public static class Scenes
         return go;
     }
 
-    /// <summary>The player's planes in the hangar, one pilot seated in each; the first is the default.</summary>
+    /// <summary>
+    /// The player's planes in the hangar, one pilot seated in each; the first is the default. Each
+    /// holds the plane it flies as (an inactive template, side by side at 300): the first a dive
+    /// bomber, the second with a torpedo.
+    /// </summary>
     public static PlayerPlane[] Hangar(int count)
     {
         GameObject hangar = Obj("Hangar", null);
@@ -83,6 +87,11 @@ public static class Scenes
         {
             planes[i] = Obj("PlayerPlane " + i, hangar).AddComponent<PlayerPlane>();
             planes[i].isDefaultPlane = i == 0;
+            GameObject flight = planes[i].flightPlane = Plane("Plane " + i, planes[i].gameObject, new Vector3(i * 80, 300, 0), false).gameObject;
+            flight.AddComponent<Cannon20mm>();
+            flight.AddComponent<RocketBay>();
+            flight.AddComponent<BombBay>().diveBomber = i == 0;
+            if (i == 1) flight.AddComponent<TorpedoBay>();
             Pilot pilot = new Pilot();
             pilot.Init(ePilotSkill.pilot);
             planes[i].pilots[0] = pilot;
@@ -257,7 +266,7 @@ public static class Scenes
         foreach (string mode in new[] { "Assign", "Train", "Recruit", "GoBack" }) Button(mode, s.pilotsMenu, s.pilotsMenu, mode);
     }
 
-    /// <summary>The flight scene: the HUD, the player's squadron (one plane a hangar plane) and one enemy ahead.</summary>
+    /// <summary>The flight scene: the HUD and one enemy ahead; its Mission spawns the player's squadron from the hangar.</summary>
     public static FlightScene Flight()
     {
         SceneManager.LoadScene("Flight");
@@ -309,29 +318,21 @@ public static class Scenes
         ps.hideInBombMode = new GameObject[] { ps.gunButton, ps.aimButton };
         ps.showInBombMode = new GameObject[] { Obj("BombHint", f.hud, 0, 0, false) };
 
-        f.planes = new PlaneBody[Player.planes.Count];
-        for (int i = 0; i < f.planes.Length; i++)
-        {
-            f.planes[i] = Plane("Plane " + i, f.root, new Vector3(i * 80, 300, 0), Player.planes[i]);
-            f.planes[i].gameObject.AddComponent<Cannon20mm>();
-            f.planes[i].gameObject.AddComponent<RocketBay>();
-            f.planes[i].gameObject.AddComponent<BombBay>().diveBomber = i == 0;
-            if (i == 1) f.planes[i].gameObject.AddComponent<TorpedoBay>();
-        }
-        f.enemy = Plane("Enemy", f.root, new Vector3(0, 300, 400), null);
+        f.enemy = Plane("Enemy", f.root, new Vector3(0, 300, 400));
         f.root.SetActive(true);
+        f.planes = new PlaneBody[Player.planes.Count];
+        foreach (PlaneBody p in UnityEngine.Object.FindObjectsOfType(typeof(PlaneBody)))
+            if (p.playerPlane != null) f.planes[Player.planes.IndexOf(p.playerPlane)] = p;
         return f;
     }
 
-    static PlaneBody Plane(string name, GameObject parent, Vector3 position, PlayerPlane playerPlane)
+    static PlaneBody Plane(string name, GameObject parent, Vector3 position, bool active = true)
     {
-        GameObject go = Obj(name, parent);
+        GameObject go = Obj(name, parent, 0, 0, active);
         go.transform.position = position;
         PlaneBody plane = go.AddComponent<PlaneBody>();
         plane.rollNode = Obj("Roll", go).transform;
-        plane.playerPlane = playerPlane;
-        Hull hull = go.AddComponent<Hull>();
-        if (playerPlane != null) hull.hp = playerPlane.hp;
+        go.AddComponent<Hull>();
         go.AddComponent<AIPilot>();
         go.AddComponent<Gun>();
         go.AddComponent<L_O_D>();

@@ -30,6 +30,9 @@ public class PlaneBody : MonoBehaviour {
 		if (aiPilot == null) aiPilot = GetComponent<AIPilot>();
 		if (cannon == null) cannon = GetComponent<Gun>();
 		hull = GetComponent<Hull>();
+		Vector3 f = transform.forward;
+		heading = Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg;
+		pitch = -Mathf.Asin(f.y) * Mathf.Rad2Deg;
 	}
 
 	public void OnEnable() {
@@ -43,7 +46,6 @@ public class PlaneBody : MonoBehaviour {
 	public void Start() {
 		if (playerPlane == null) return;
 		PlaneSteering.AddPlane(this);
-		if (PlaneSteering.instance != null && PlaneSteering.GetPlane() == null) PlaneSteering.instance.NextPlane(false);
 	}
 
 	public void Update() {

@@ -369,7 +369,7 @@ public class PlaneSteering : MonoBehaviour
 
         // This sets the initial torpedo height flag. CheckTorpedoes then keeps it updated with the
         // same 50-unit line.
-        s.tooHigh = s.plane.transform.position.y > 50;
+        s.tooHigh = s.plane.transform.position.y < 50;
 
         if (s.torpedoBay == null || !s.torpedoBay.HasTorpedo())
         {

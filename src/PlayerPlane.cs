@@ -2,8 +2,8 @@ using UnityEngine;
 
 //самолет игрока в ангаре
 public class PlayerPlane : MonoBehaviour {
-	public string name = string.Empty;
 	public bool isDefaultPlane = false;
+	public GameObject flightPlane;
 	public float hp = 100f;
 	public float maxHP = 100f;
 	public int fuel = 300;

@@ -112,6 +112,8 @@ namespace UnityEngine
         public static float Clamp01(float v) { return Clamp(v, 0, 1); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
+        public static float Asin(float f) { return (float)Math.Asin(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
     }
 
     public static class Random

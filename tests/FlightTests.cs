@@ -182,20 +182,79 @@ public class FlightTests
     }
 
     [Fact]
-    public void TorpedoesAreRefusedAbove50()
+    public void TorpedoesAreRefusedAbove50WhereTheirCountTurnsRed()
     {
         Game.New();
         FlightScene f = Fly();
         Press("n");
         Assert.Same(f.planes[1], PlaneSteering.GetPlane());
+        Assert.Equal(0.6f, f.torpedoText.color.g);
         Press("t");
         Assert.Equal(Trl.Get("tTooHighToDropTorpedo"), f.messageText.text);
         Assert.Equal(1, f.planes[1].GetComponent<TorpedoBay>().torpedos);
         Press("n");
         f.planes[1].transform.position = new Vector3(80, 40, 0);
-        Press("n+t");
+        Press("n");
+        Assert.Equal(1f, f.torpedoText.color.g);
+        Press("t");
         Assert.Equal(0, f.planes[1].GetComponent<TorpedoBay>().torpedos);
         Assert.False(f.torpedoText.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheSquadronFliesFromTheHangarWithItsHPAndTheChosenPlaneFirst()
+    {
+        Game.New();
+        PlayerPlane[] hangar = Scenes.Hangar(4);
+        hangar[1].hp = 85;
+        hangar[2].hp = 55;
+        hangar[0].isDefaultPlane = false;
+        hangar[1].isDefaultPlane = true;
+        FlightScene f = Scenes.Flight();
+        Engine.Run(1.2f);
+        Assert.Equal(new[] { 100f, 85f, 55f, 100f }, f.planes.Select(p => p.GetComponent<Hull>().hp));
+        Assert.Equal(hangar, f.planes.Select(p => p.GetPlayerPlane()));
+        Assert.Equal("4", f.planesText.text);
+        Assert.Same(f.planes[1], PlaneSteering.GetPlane());
+        Assert.False(hangar[1].flightPlane.activeSelf);
+    }
+
+    [Fact]
+    public void APlaneFliesTheWayItWasPlaced()
+    {
+        Game.New();
+        PlayerPlane[] hangar = Scenes.Hangar(2);
+        hangar[1].flightPlane.transform.rotation = Quaternion.Euler(-20, 90, 0);
+        FlightScene f = Scenes.Flight();
+        Engine.Frame();
+        Assert.Equal(-20, f.planes[1].GetPitch(), 0);
+        Engine.Run(1);
+        Vector3 moved = f.planes[1].transform.position - new Vector3(80, 300, 0);
+        Assert.True(moved.x > 40);
+        Assert.Equal(0, moved.z, 1);
+    }
+
+    [Fact]
+    public void AnOverheatedGunStopsFiringUntilItHasCooled()
+    {
+        Game.New();
+        FlightScene f = Fly();
+        Input.SetKey("space", true);
+        while (f.planes[0].cannon.GetTemperature() < 1) Engine.Frame(1 / 30f);
+        Engine.Run(1, 1 / 30f);
+        Assert.Equal(0.7f, f.planes[0].cannon.GetTemperature(), 1);
+        Engine.Run(2.5f, 1 / 30f);
+        Assert.True(f.planes[0].cannon.GetTemperature() > 0.04f);
+    }
+
+    [Fact]
+    public void ABombIsDroppedOnceAPress()
+    {
+        Game.New();
+        FlightScene f = Fly();
+        Press("b");
+        Press("space", 0.2f);
+        Assert.Equal("1", f.bombText.text);
     }
 
     [Fact]
@@ -259,6 +318,7 @@ public class FlightTests
         Assert.Equal("Base", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Equal(new[] { 0f, 100f, 70f }, Player.planes.Select(p => p.hp));
         Assert.Equal(0, Player.exp);
+        Assert.Equal(1, Player.finishedMissions);
         Assert.True(AdsManager.CanShowRewardedVideo(eRewardPlacement.randomGold, eRewardShowDelayType.menu));
         BaseScene b = Scenes.Base();
         Engine.Run(4);
