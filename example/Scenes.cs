@@ -59,8 +59,8 @@ public static class Scenes
         return tm;
     }
 
-    /// <summary>A button whose click sends message to target and closes close.</summary>
-    public static GameObject Button(string name, GameObject parent, GameObject target, string message, GameObject close = null, bool active = true)
+    /// <summary>A button whose click sends message to target, closes close and opens open.</summary>
+    public static GameObject Button(string name, GameObject parent, GameObject target, string message, GameObject close = null, bool active = true, GameObject open = null)
     {
         GameObject go = Obj(name, parent, 0, 0, active);
         go.AddComponent<Renderer>();
@@ -70,6 +70,7 @@ public static class Scenes
         click.target = target;
         click.message = message;
         click.closeWindow = close;
+        click.openWindow = open;
         return go;
     }
 
@@ -181,7 +182,7 @@ public static class Scenes
             s.nationButtons[i] = Button("Nation " + (eNation)i, s.root, null, "");
             s.nationButtons[i].AddComponent<InitNationOnClick>().nation = (eNation)i;
         }
-        s.tutorialPilots = Obj("PilotsButton", s.root);
+        s.tutorialPilots = Button("PilotsButton", s.root, null, "", null, true, s.pilotsMenu);
         s.tutorialPilots.AddComponent<HideWhentutorialBelow>().step = eTutorial.HangarPilots;
         s.rateButton = Obj("RateInStore", s.root);
         PlatformCondition rate = s.rateButton.AddComponent<PlatformCondition>();
@@ -217,6 +218,9 @@ public static class Scenes
         s.confirmClose = Button("Close", s.confirmWindow, go, "OnClickCloseConfirmVideoReward", s.confirmWindow);
 
         s.video.windowInfoBooster = s.boosterWindow = Obj("BoosterInfo", go, 0, 0, false);
+        TokenWindow booster = s.boosterWindow.AddComponent<TokenWindow>();
+        booster.booster = true;
+        booster.text = Text("BoosterInfoText", s.boosterWindow);
         Button("Close", s.boosterWindow, go, "OnClickCloseWindowBooster", s.boosterWindow);
         s.video.windowInfoToken = s.tokenWindow = Obj("TokenInfo", go, 0, 0, false);
         s.tokenWindow.AddComponent<TokenWindow>().text = Text("TokenInfoText", s.tokenWindow);
@@ -227,12 +231,11 @@ public static class Scenes
     {
         GameObject go = Obj("GameAd", s.root);
         s.gameAd = go.AddComponent<GameAdScreen>();
-        s.gameAd.mainMenuGameAdButton = s.gameAdButton = Obj("GameAdButton", s.root);
-        s.gameAdButton.AddComponent<Renderer>();
+        s.gameAd.windowGameAd = s.gameAdWindow = Obj("GameAdWindow", s.root, 0, 0, false);
+        s.gameAd.mainMenuGameAdButton = s.gameAdButton = Button("GameAdButton", s.root, null, "", null, true, s.gameAdWindow);
         s.gameAdButton.AddComponent<MUI_effect_Pulse>();
         s.gameAd.mainMenuGameAdButtonText = s.gameAdTitle = Text("GameAdTitle", s.root);
         s.gameAdTitle.gameObject.AddComponent<MUI_effect_Pulse>();
-        s.gameAd.windowGameAd = s.gameAdWindow = Obj("GameAdWindow", s.root, 0, 0, false);
         s.gameAd.logoTex = s.gameAdLogo = Obj("GameAdLogo", s.gameAdWindow);
         s.gameAdLogo.AddComponent<Renderer>();
         s.gameAd.description = s.gameAdDescription = Text("GameAdDescription", s.gameAdWindow);
@@ -307,7 +310,11 @@ public static class Scenes
         ps.accelerateButton1 = Button("Afterburner", f.hud, steeringObject, "Accelerate");
         ps.lookBackButton = Button("LookBack", f.hud, steeringObject, "LookBack");
         ps.missileViewButton = f.missileViewButton = Button("MissileView", f.hud, camera, "MissileView");
-        ps.missileViewOffButton = Button("MissileViewOff", f.hud, camera, "MissileView", null, false);
+        ps.missileViewOffButton = Button("MissileViewOff", f.hud, camera, "MissileView", null, false, ps.missileViewButton);
+        ps.missileViewOffButton.GetComponent<MUI_click_Message>().closeWindow = ps.missileViewOffButton;
+        MUI_click_Message missileView = ps.missileViewButton.GetComponent<MUI_click_Message>();
+        missileView.closeWindow = ps.missileViewButton;
+        missileView.openWindow = ps.missileViewOffButton;
         ps.planesListButton = Button("PlanesList", f.hud, steeringObject, "");
         ps.menuButton = Button("Menu", f.hud, null, "");
         ps.menuButton.AddComponent<MUI_backButton>();

@@ -32,7 +32,7 @@ public class IAPListener {
 	}
 
 	public string GetRealPrice(string sku) {
-		return AppStore.GetLocalizedPrice(sku);
+		return initializedSuccess ? AppStore.GetLocalizedPrice(sku) : string.Empty;
 	}
 
 	public void RestorePurchases() {

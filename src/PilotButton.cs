@@ -38,7 +38,7 @@ public class PilotButton : MonoBehaviour {
 			parentWnd.UpdatePilotsList(false);
 		} else if (mode == 1) {
 			parentWnd.StartTraining(pilot);
-		} else {
+		} else if (!Player.pilots.Contains(pilot)) {
 			Player.AddPilot(pilot);
 			parentWnd.RemovePilot(pilot);
 		}

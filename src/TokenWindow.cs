@@ -1,12 +1,13 @@
 using UnityEngine;
 
-//окно описания жетона
+//окно описания жетона (или бустера, если booster)
 public class TokenWindow : MonoBehaviour {
 	public static bool videoRewardInfo = false;
 	public TextMesh text;
+	public bool booster = false;
 
 	public void OnEnable() {
-		text.text = Premium.GetTokenName((int)Tokens.token, false);
+		text.text = booster ? Premium.GetBoosterName((int)Tokens.booster) : Premium.GetTokenName((int)Tokens.token, false);
 		// Opened from a video reward, the window also says how the token is won.
 		if (videoRewardInfo) text.text += "\n" + Trl.Get("tTokenVideoRewardInfo");
 		videoRewardInfo = false;

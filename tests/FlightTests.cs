@@ -100,7 +100,7 @@ public class FlightTests
     }
 
     [Fact]
-    public void BombModeClimbsAndMissileViewBanks()
+    public void BombModeClimbsAndMissileViewBanksUntilItsOffButton()
     {
         Game.New();
         FlightScene f = Fly();
@@ -119,6 +119,10 @@ public class FlightTests
         Engine.Run(1);
         Assert.True(PlaneCamera.IsMissileView());
         Assert.True(plane.transform.forward.x < forward.x - 0.1f);
+        Assert.False(f.missileViewButton.activeSelf);
+        Press("m");
+        Assert.False(PlaneCamera.IsMissileView());
+        Assert.True(f.missileViewButton.activeSelf && !f.steering.missileViewOffButton.activeSelf);
     }
 
     [Fact]

@@ -33,7 +33,8 @@ public class GameAdTests
         Assert.True(b.gameAdLogo.activeSelf && b.gameAdScreenshot.activeSelf);
         Assert.Equal("Fleet", b.gameAdDescription.text);
 
-        b.gameAdWindow.SetActive(true);
+        b.gameAdButton.SendMessage("Click");
+        Assert.True(b.gameAdWindow.activeSelf);
         Texture first = Shown(b.gameAdScreenshot);
         Engine.Run(3.2f);
         Assert.NotSame(first, Shown(b.gameAdScreenshot));

@@ -46,11 +46,13 @@ public class IAPTests
     }
 
     [Fact]
-    public void AFailedStoreShowsTheNotInitialisedInfo()
+    public void AFailedStoreShowsNoPriceAndTheNotInitialisedInfo()
     {
         Game.New();
         AppStore.available = false;
         Start();
+        MessageBox.ShowGoldInApp();
+        Assert.Equal("", b.boxButtons[4].GetComponent<IAP_click_Purchase>().priceText.text);
         Buy("gold_100");
         Assert.Equal(Trl.Get("tIAPNotInitializedProperly"), Game.Unwrapped(m.iapText));
     }

@@ -17,7 +17,7 @@ public class PilotsMenuTests
     {
         Scenes.Persistent();
         BaseScene b = Scenes.Base();
-        b.pilotsMenu.SetActive(true);
+        b.tutorialPilots.SendMessage("Click");
         b.pilotsMenu.SendMessage(mode);
         Engine.Run(0.1f);
         return b;
@@ -74,12 +74,14 @@ public class PilotsMenuTests
     }
 
     [Fact]
-    public void HiringARecruitMovesItToThePlayerAndKeepsTheOtherRecruits()
+    public void HiringARecruitMovesItToThePlayerAndKeepsTheOtherRecruitsButNotTheirOwn()
     {
         Game.New();
         Scenes.Hangar(1);
         BaseScene b = Open("Recruit");
         string[] recruits = Names(b).Skip(1).ToArray();
+        Buttons(b)[0].SendMessage("Click");
+        Assert.Equal(1, Player.GetPilotsCount());
         Buttons(b)[2].SendMessage("Click");
         Engine.Run(0.1f);
         Assert.Equal(2, Player.GetPilotsCount());

@@ -59,6 +59,19 @@ public class VideoButtonTests
     }
 
     [Fact]
+    public void ABoosterOfferNamesItsBoosterInTheInfoWindow()
+    {
+        Game.New();
+        BaseScene b = Start(2);
+        b.videoButton.SendMessage("Click");
+        b.infoButton.SendMessage("Click");
+        TextMesh info = b.boosterWindow.GetComponent<TokenWindow>().text;
+        Assert.True(b.boosterWindow.activeSelf);
+        Assert.Equal(Trl.Get("tBooster_" + Tokens.booster), info.text);
+        Assert.Contains(info.text, b.rewardName.text);
+    }
+
+    [Fact]
     public void WithEveryTokenOwnedTheTokenOfferFallsBackToGold()
     {
         Game.New();
