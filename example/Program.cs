@@ -1,9 +1,11 @@
 // The start: a player's session on the engine stand-in. It builds the base scene, plays a little
 // there, flies a mission that ends with the plane lost, and comes back to the base. It prints the
-// texts that a player would see as they appear and change.
+// texts that a player would see as they appear and change. Built with -p:Android=true it is a
+// phone's session: the base shows the cross-promotion and the player flies by the on-screen joystick.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
@@ -27,6 +29,12 @@ public static class Program
         }
     }
 
+    static string Size(GameObject image)
+    {
+        Texture t = image.GetComponent<Renderer>().material.mainTexture;
+        return image.activeSelf && t != null ? t.width + "x" + t.height : "none";
+    }
+
     static void Click(GameObject button, string what)
     {
         Console.WriteLine("> " + what);
@@ -38,6 +46,7 @@ public static class Program
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "flight-example");
         ObscuredPrefs.DeleteAll();
         ObscuredPrefs.SetInt("TutorialStep", (int)eTutorial.Finished);
+        if (Platform.mobile) ObscuredPrefs.SetInt("Check_flyJoystick", 1);
         Player.finishedMissions = 4;
         Player.AddFuel(2500);
         PlayerPlane[] hangar = Scenes.Hangar(2);
@@ -49,6 +58,13 @@ public static class Program
         Play(5);
         Click(b.boxButtons[0], "OK");
         Play(1);
+        if (b.gameAdButton.activeSelf)
+        {
+            Click(b.gameAdButton, "the game ad");
+            Play(1);
+            Console.WriteLine("  logo " + Size(b.gameAdLogo) + ", screenshot " + Size(b.gameAdScreenshot));
+            b.gameAdWindow.GetComponentsInChildren<MUI_click_Message>().First(c => c.closeWindow == b.gameAdWindow).SendMessage("Click");
+        }
         Click(b.videoButton, "the video reward button");
         Play(0.5f);
         Click(b.confirmButton, "Watch");

@@ -8,7 +8,10 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>A new start of the game for each test: no objects, a fresh save, the player's state cleared.</summary>
+/// <summary>
+/// A new start of the game for each test: no objects, a fresh save, the player's state cleared, an
+/// unpaid Linux standalone on either build unless the test sets its platform.
+/// </summary>
 public static class Game
 {
     public static void New(eTutorial tutorial = eTutorial.Finished, int finishedMissions = 0)
@@ -33,7 +36,8 @@ public static class Game
         Advertisement.shown.Clear();
         Advertisement.result = ShowResult.Finished;
         Platform.google = Platform.steam = Platform.paidGame = Platform.mobile = false;
-        Platform.useIAP = true;
+        Platform.useIAP = Platform.linuxStandalone = true;
+        AndroidPhone.installedPackages.Clear();
         Radio.Stop();
         Message.Hide();
         Static(typeof(Mechanic), "missionFinished", false);

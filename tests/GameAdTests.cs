@@ -74,6 +74,23 @@ public class GameAdTests
         Assert.True(b.gameAdButton.activeSelf);
     }
 
+#if UNITY_ANDROID
+    [Fact]
+    public void OnAPhoneAGameThatIsInstalledIsNotPromotedAndOneThatIsNotIs()
+    {
+        Game.New();
+        Platform.google = true;
+        AndroidPhone.installedPackages.Add("com.example.sea");
+        BaseScene b = Start(Ad);
+        Assert.False(b.gameAdButton.activeSelf || b.gameAdTitle.gameObject.activeSelf);
+
+        Game.New();
+        Platform.google = true;
+        AndroidPhone.installedPackages.Add("com.example.other");
+        b = Start(Ad);
+        Assert.True(b.gameAdButton.activeSelf);
+    }
+#else
     [Fact]
     public void TheInstallCheckReportsNotInstalledOffAndroidAndGoes()
     {
@@ -87,6 +104,7 @@ public class GameAdTests
         Assert.False(check.isInstalled);
         Assert.False(check.gameObject);
     }
+#endif
 
     [Fact]
     public void GraphicQualitySwitchesAfterSixteenFramesAndWhenLowResFlips()
