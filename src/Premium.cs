@@ -13,24 +13,26 @@ public static class Premium {
 	/// A booster that is not running; N when all of them are.
 	/// </summary>
 	public static eBooster GetRandomBoosterType() {
-		List<int> free = new List<int>();
-		for (int i = 0; i < boosterEnd.Length; i++) {
-			if (boosterEnd[i] <= DateTime.Now) free.Add(i);
-		}
-		if (free.Count == 0) return eBooster.N;
-		return (eBooster)free[UnityEngine.Random.Range(0, free.Count)];
+		return (eBooster)RandomFree(boosterEnd.Length, i => boosterEnd[i] <= DateTime.Now);
 	}
 
 	/// <summary>
 	/// A token the player has none of; N when the player has every one.
 	/// </summary>
 	public static eToken GetRandomTokenType() {
+		return (eToken)RandomFree(tokens.Length, i => tokens[i] == 0);
+	}
+
+	/// <summary>
+	/// A random one of the indexes below count that are free; count when none is.
+	/// </summary>
+	static int RandomFree(int count, Predicate<int> isFree) {
 		List<int> free = new List<int>();
-		for (int i = 0; i < tokens.Length; i++) {
-			if (tokens[i] == 0) free.Add(i);
+		for (int i = 0; i < count; i++) {
+			if (isFree(i)) free.Add(i);
 		}
-		if (free.Count == 0) return eToken.N;
-		return (eToken)free[UnityEngine.Random.Range(0, free.Count)];
+		if (free.Count == 0) return count;
+		return free[UnityEngine.Random.Range(0, free.Count)];
 	}
 
 	public static string GetBoosterName(int booster) {
