@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// A plane that flies by its joystick and throttle in the plainest way: the joystick's y turns the
 /// pitch (positive is nose down), its x the heading, both starting from the placed rotation.
-/// Throttle, its minimum and the turn rate hold for one frame. Planes of the player's squadron (with a playerPlane) join PlaneSteering.
+/// Throttle, its minimum and the turn rate hold for one frame. Planes of the player's squadron
+/// (with a playerPlane) join PlaneSteering.
 /// </summary>
 public class PlaneBody : MonoBehaviour {
 	public Transform rollNode;
