@@ -462,6 +462,12 @@ public class AdsRewardedVideoButton : MonoBehaviour
                 GameAnalitycs.OnClickedRewardedVideoButton(selectedPlacement);
             }
         }
+        else if (rewardWithoutWatchingAds)
+        {
+            // no confirmation window -> give the free reward right now
+
+            OnClickConfirmShowVideoReward();
+        }
         else
         {
             // no confirmation window -> show ad right now

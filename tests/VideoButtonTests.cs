@@ -101,7 +101,10 @@ public class VideoButtonTests
     public void AHiddenButtonHasItsCollidersOffUntilAVideoCanBeShown()
     {
         Game.New(eTutorial.Hangar);
-        BaseScene b = Start();
+        Scenes.Persistent();
+        BaseScene b = Scenes.Base();
+        b.rewardIcon.gameObject.AddComponent<BoxCollider>();
+        Engine.Run(0.2f);
         Assert.False(Shown(b));
         Assert.All(b.videoButton.GetComponentsInChildren<Collider>(true), c => Assert.False(c.enabled));
 
@@ -131,6 +134,15 @@ public class VideoButtonTests
 
         Engine.Reset();
         Player.SetNation(1);
-        Assert.True(Shown(Start()));
+        Managers m = Scenes.Persistent();
+        b = Scenes.Base();
+        b.video.windowConfirm = null;
+        Engine.Run(0.2f);
+        Assert.True(Shown(b));
+        string offer = b.rewardName.text;
+        b.videoButton.SendMessage("Click");
+        Assert.Equal(Trl.GetFormat("tMessageRewardTypeForViewVideoAdsReceived", offer), Game.Unwrapped(m.rewardText));
+        Assert.Empty(Advertisement.shown);
+        Assert.False(Shown(b));
     }
 }
