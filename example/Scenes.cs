@@ -183,7 +183,7 @@ public static class Scenes
             s.nationButtons[i].AddComponent<InitNationOnClick>().nation = (eNation)i;
         }
         s.tutorialPilots = Button("PilotsButton", s.root, null, "", null, true, s.pilotsMenu);
-        s.tutorialPilots.AddComponent<HideWhentutorialBelow>().step = eTutorial.HangarPilots;
+        s.tutorialPilots.AddComponent<HideWhenTutorialBelow>().step = eTutorial.HangarPilots;
         s.rateButton = Obj("RateInStore", s.root);
         PlatformCondition rate = s.rateButton.AddComponent<PlatformCondition>();
         rate.showIfWindowsOther = rate.showIfLinuxSteam = rate.showIfMacOsSteam = rate.showIfWindowsSteam = false;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 //Убирает объект при запуске, если текущий шаг меньше  заданного в step
-public class HideWhentutorialBelow : MonoBehaviour {
+public class HideWhenTutorialBelow : MonoBehaviour {
 	public eTutorial	step;
 	public void Awake() {
 		// Destroyed in Awake, so nothing else on the object runs while the tutorial is below step.
