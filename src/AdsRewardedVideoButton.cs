@@ -257,7 +257,7 @@ public class AdsRewardedVideoButton : MonoBehaviour
             }
 
             // no reward for random booster N
-            if (rewardParam1 == 8)
+            if (rewardParam1 == (int)eBooster.N)
             {
                 selectedPlacement = eRewardPlacement.randomGold;
             }
@@ -267,7 +267,7 @@ public class AdsRewardedVideoButton : MonoBehaviour
             rewardParam1 = (int)Premium.GetRandomTokenType();
 
             // no reward for random token N
-            if (rewardParam1 == 47)
+            if (rewardParam1 == (int)eToken.N)
             {
                 selectedPlacement = eRewardPlacement.randomGold;
             }
