@@ -333,11 +333,11 @@ public class AdsRewardedVideoButton : MonoBehaviour
         var renderer = t.GetComponent<Renderer>();
         if (renderer != null) renderer.enabled = enable;
 
-        var boxCollider = t.GetComponents<BoxCollider>();
-        foreach (BoxCollider col in boxCollider) col.enabled = enable;
+        var boxColliders = t.GetComponents<BoxCollider>();
+        foreach (BoxCollider col in boxColliders) col.enabled = enable;
 
-        var meshCollider = t.GetComponents<MeshCollider>();
-        foreach (MeshCollider col in meshCollider) col.enabled = enable;
+        var meshColliders = t.GetComponents<MeshCollider>();
+        foreach (MeshCollider col in meshColliders) col.enabled = enable;
 
         foreach (Transform child in t)
             SetButtonEnabled(child, enable);
