@@ -1391,7 +1391,7 @@ public class PlaneSteering : MonoBehaviour
 
         bool scanned_otherPlanesCanReload = false;
         bool scanned_otherPlanesCantReload = false;
-        bool scanned_otherPlaneThatCanReloadIsUser = false;
+        bool scanned_otherPlaneThatCanReloadIsNotUser = false;
 
         for (int i = 0; i < planes.Length; i++)
         {
@@ -1403,7 +1403,7 @@ public class PlaneSteering : MonoBehaviour
 
                     if (planes[i] != GetPlane())
                     {
-                        scanned_otherPlaneThatCanReloadIsUser = true;
+                        scanned_otherPlaneThatCanReloadIsNotUser = true;
                     }
                 }
                 else if (planes[i].aiPilot.CanBePlayedByPlayer(checkDist: true))
@@ -1415,7 +1415,7 @@ public class PlaneSteering : MonoBehaviour
 
         // The message shows only when some playable plane can reload, another can't, and a
         // reloadable one is not the current plane.
-        if (!scanned_otherPlanesCanReload || !scanned_otherPlanesCantReload || !scanned_otherPlaneThatCanReloadIsUser)
+        if (!scanned_otherPlanesCanReload || !scanned_otherPlanesCantReload || !scanned_otherPlaneThatCanReloadIsNotUser)
         {
             return;
         }
