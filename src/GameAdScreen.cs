@@ -290,13 +290,13 @@ public class GameAdScreen : MonoBehaviour
                 rend.material.mainTexture = iconTex;
                 
 
-                MonoBehaviour mono = (MonoBehaviour)(mainMenuGameAdButtonText.GetComponent("MUI_effect_Pulse"));
+                MonoBehaviour mono = (MonoBehaviour)mainMenuGameAdButtonText.GetComponent("MUI_effect_Pulse");
                 if (mono)
                 {
                     mono.enabled = configPulseTitle;
                 }
 
-                mono = (MonoBehaviour)(mainMenuGameAdButton.GetComponent("MUI_effect_Pulse"));
+                mono = (MonoBehaviour)mainMenuGameAdButton.GetComponent("MUI_effect_Pulse");
                 if (mono)
                 {
                     mono.enabled = configPulseIcon;

@@ -91,7 +91,7 @@ public class MenuPilots : MonoBehaviour {
 		// Rebuilds the list whenever the current plane changes; OnEnable clears plane so opening
 		// the menu always rebuilds.
 		if (plane == PlayerPlanes.currentPlane) return;
-		plane = (PlayerPlanes.currentPlane);
+		plane = PlayerPlanes.currentPlane;
 		UpdatePilotsList(false);
 	}
 

@@ -93,7 +93,7 @@ public class MessageBox : MonoBehaviour {
 		tm.gameObject.SendMessage("TextChanged");
 
 		float bkgHeight = tm.GetComponent<Renderer>().bounds.size.y;
-		bkgHeight /= (MUI_data.scale);
+		bkgHeight /= MUI_data.scale;
 		Vector3 level;
 		level = bkg.localPosition;
 		// Background moves by the text height in UI units, minus a fixed 4.9.

@@ -519,7 +519,7 @@ public class PlaneSteering : MonoBehaviour
         if (angle < 0.0f)
             aimJoystick.x = Mathf.Sign(aimJoystick.x);
 
-        aimJoystick.y = -Vector3.Dot(v, plane.transform.up) * 1;
+        aimJoystick.y = -Vector3.Dot(v, plane.transform.up);
         // A hard turn cuts the throttle to tighten it. This uses the value before the x5 gain is
         // applied.
         if (Mathf.Abs(aimJoystick.x) > 0.7f)
@@ -563,7 +563,7 @@ public class PlaneSteering : MonoBehaviour
             accelerateFlag = true;
         }
 
-        accTime += Time.deltaTime * 1 / plane.overdrive;
+        accTime += Time.deltaTime / plane.overdrive;
         if (accTime > 1.0f)
             accTime = 1.0f;
     }
@@ -860,7 +860,7 @@ public class PlaneSteering : MonoBehaviour
         if (accTime > 0)
         {
             accTemp.material.SetFloat("_progress", accTime);
-            accTime -= (Time.deltaTime) * (0.3f / plane.overdrive);
+            accTime -= Time.deltaTime * (0.3f / plane.overdrive);
             accTemp.gameObject.SetActive(true);
         }
         else
@@ -872,7 +872,7 @@ public class PlaneSteering : MonoBehaviour
         {
             float temp = plane.cannon.GetTemperature();
             gunTemp.material.SetFloat("_progress", temp);
-            gunTemp.gameObject.SetActive((temp > 0));
+            gunTemp.gameObject.SetActive(temp > 0);
         }
 
         Vector3 v = Vector3.zero;
@@ -891,7 +891,7 @@ public class PlaneSteering : MonoBehaviour
             }
         }
 
-        PlaneBody closestPlane = PlaneManager.GetPlaneInFront(plane, (150));
+        PlaneBody closestPlane = PlaneManager.GetPlaneInFront(plane, 150);
         if (closestPlane != null)  
             Brake();
 
@@ -903,7 +903,7 @@ public class PlaneSteering : MonoBehaviour
         {
             if (plane.GetH() < 200f)
             {
-                joystick.y = -(0.3f);
+                joystick.y = -0.3f;
             }
             else
             {
@@ -1397,7 +1397,7 @@ public class PlaneSteering : MonoBehaviour
         {
             if (planes[i] != null)
             {
-                if ((planes[i].aiPilot.CanReload()) && (planes[i].aiPilot.CanBePlayedByPlayer(checkDist: true)))
+                if (planes[i].aiPilot.CanReload() && planes[i].aiPilot.CanBePlayedByPlayer(checkDist: true))
                 {
                     scanned_otherPlanesCanReload = true;
 
