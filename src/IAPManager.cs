@@ -49,8 +49,7 @@ class IAPManager : MonoBehaviour
 		string[] items = cfg_val.Split(new char[]{' '});
 		if(items.Length<2)
 			return string.Empty;
-		string sku = items[1];
-		return sku;
+		return items[1];
 	}
 	
 	public static int GetFreeBonusItemId()

@@ -94,8 +94,7 @@ public class MessageBox : MonoBehaviour {
 
 		float bkgHeight = tm.GetComponent<Renderer>().bounds.size.y;
 		bkgHeight /= MUI_data.scale;
-		Vector3 level;
-		level = bkg.localPosition;
+		Vector3 level = bkg.localPosition;
 		// Background moves by the text height in UI units, minus a fixed 4.9.
 		level.y = bkgHeight - 4.9f;
 		bkg.localPosition = level;
