@@ -19,8 +19,8 @@ public class MenuPilots : MonoBehaviour {
 		for (int i = 0; i < infoSkillsDescr.Length; i++) {
 			// Each entry keeps only the first line of its translated text.
 			string s = Trl.Get(infoSkillsDescr[i].text);
-			int i0 = s.IndexOf('\n');
-			if (i0 >= 0) s = s.Substring(0, i0);
+			int lineEnd = s.IndexOf('\n');
+			if (lineEnd >= 0) s = s.Substring(0, lineEnd);
 			infoSkillsDescr[i].text = s;
 		}
 	}
